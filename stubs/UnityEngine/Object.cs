@@ -149,6 +149,7 @@ namespace UnityEngine
         {
             scene.ToList().ForEach(Remove);
             destroys.Clear();
+            started.Clear();
             Physics.touching.Clear();
             sceneIndex = index;
             build(index);

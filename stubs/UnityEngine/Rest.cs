@@ -50,9 +50,10 @@ namespace UnityEngine
         {
             BoxCollider[] boxes = Object.FindObjectsOfType<BoxCollider>().Where(b => !b.Overlaps(origin, origin)).ToArray();
             hitInfo = default;
+            direction = direction.normalized;
             for (float d = 0; d <= maxDistance && hitInfo.transform == null; d += .01f)
             {
-                Vector3 p = origin + direction.normalized * d;
+                Vector3 p = origin + direction * d;
                 hitInfo.transform = boxes.FirstOrDefault(b => b.Overlaps(p, p))?.transform;
             }
             return hitInfo.transform != null;
