@@ -85,7 +85,7 @@ public class GameTests
     public void CarryingTheDroppedOffPackageAwaySendsTheCustomerAway()
     {
         StartGame();
-        Play("wait 300");
+        Play("wait 160");
         Customer customer = Object.FindObjectOfType<Customer>();
         Assert.Contains("Packages handled: 1", HandleFirstDropOff());
         Assert.Equal(gm.spawnPoint.transform.position, customer.goal);
