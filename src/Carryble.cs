@@ -16,7 +16,7 @@ public class Carryble : MonoBehaviour
     void Start()
     {
         ID = GetNewID();
-        textID.text = $"{string.Empty}{ID}";
+        textID.text = ID.ToString();
     }
 
     private static int GetNewID()
@@ -35,6 +35,6 @@ public class Carryble : MonoBehaviour
     public void SetID(int i)
     {
         ID = i;
-        textID.text = $"{string.Empty}{ID}";
+        textID.text = ID.ToString();
     }
 }
