@@ -80,9 +80,8 @@ public class PlayerController : MonoBehaviour
         // Update Hold point if I'm actually holding something
         if (Carrying != null)
         {
-            Rigidbody cryRig = Carrying.GetComponent<Rigidbody>();
             // Velocity is cleared every frame so physics does not carry the held package away.
-            cryRig.velocity = new Vector3(0, 0, 0);
+            Carrying.GetComponent<Rigidbody>().velocity = Vector3.zero;
             // Keeps 80% of the current position and moves 20% toward the carry point each frame. A
             // package 1 unit away is 0.8 away after one frame, so the easing speed depends on
             // frame rate.

@@ -50,8 +50,7 @@ public class Spawner : MonoBehaviour
         r.material.color = c;
 
         spawnedPackage = go;
-        Carryble ca = go.GetComponent<Carryble>();
-        return ca;
+        return go.GetComponent<Carryble>();
     }
 
     internal void SpawnGhostPackage(Carryble c)
