@@ -154,10 +154,10 @@ public class GameMaster : MonoBehaviour
         {
             if (peopleLine[i].Count > 0)
             {
-                Vector3 go = peopleLine[i][0].transform.position;
+                Vector3 position = peopleLine[i][0].transform.position;
                 // The front customer counts as arrived within 0.2 units on the ground plane.
                 // jobUndefined makes sure a job is assigned only once.
-                if (Vector3.Distance(new Vector3(go.x,0, peopleLine[i][0].transform.position.z), line[i].transform.position) < .2f && peopleLine[i][0].jobUndefined)
+                if (Vector3.Distance(new Vector3(position.x,0, position.z), line[i].transform.position) < .2f && peopleLine[i][0].jobUndefined)
                 {
                     // A pickup needs more than minPackageCount stored packages, then passes 34 of
                     // 100 rolls (0 to 33).
