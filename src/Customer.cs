@@ -37,7 +37,7 @@ public class Customer : MonoBehaviour
         transform.position = Vector3.MoveTowards(new Vector3(transform.position.x, 0, transform.position.z), goal, walkSpeed * Time.deltaTime);
 
         // Get some sway
-        transform.position = new Vector3(transform.position.x, (Mathf.Sin((time) * swaySpeed) * sway) + groundOffset, transform.position.z);
+        transform.position = new Vector3(transform.position.x, (Mathf.Sin(time * swaySpeed) * sway) + groundOffset, transform.position.z);
 
 
         // mad latches, so each customer reports to GameMaster at most once even though waitTimer
