@@ -52,12 +52,12 @@ public class PlayerController : MonoBehaviour
                     // only one package is held at a time.
                     if (Carrying != null)
                     {
-                        setTransparrent(Carrying.gameObject, 1f);
+                        setTransparent(Carrying.gameObject, 1f);
                         Carrying.gameObject.layer = 0; // Default
                     }
                     Carrying = c;
                     musicPlayer.playGrab();
-                    setTransparrent(Carrying.gameObject, 0.5f);
+                    setTransparent(Carrying.gameObject, 0.5f);
                     // Layer 9 marks the held package. Dropping it or switching packages puts it
                     // back on layer 0.
                     Carrying.gameObject.layer = 9; // *carrying*
@@ -72,7 +72,7 @@ public class PlayerController : MonoBehaviour
         {
             if (Carrying != null)
             {
-                setTransparrent(Carrying.gameObject, 1f);
+                setTransparent(Carrying.gameObject, 1f);
                 Carrying.gameObject.layer = 0; // Default
             }
             Carrying = null;
@@ -101,7 +101,7 @@ public class PlayerController : MonoBehaviour
     /// Renderer.material gives this object its own material copy, so the alpha change affects only
     /// this package.
     /// </summary>
-    private void setTransparrent(GameObject gameObject, float v)
+    private void setTransparent(GameObject gameObject, float v)
     {
         Renderer r = gameObject.GetComponentInChildren<Renderer>();
         Color c = r.material.color;
